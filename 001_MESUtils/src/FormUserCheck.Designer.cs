@@ -156,6 +156,7 @@ namespace MESUtils
             this.Controls.Add(this.labResCode);
             this.Controls.Add(this.labUserCode);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            this.KeyPreview = true;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "FormUserCheck";

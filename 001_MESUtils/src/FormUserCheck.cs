@@ -9,9 +9,7 @@ using MESUtils;
 using OTAPort = System.IO.Ports.SerialPort;
 
 using Qualcomm.QMSL;
-using Qualcomm.QCDMLib;
 using System.Management;
-using EckyLanguage;
 namespace MESUtils
 {
     public partial class FormUserCheck : Form
@@ -376,6 +374,11 @@ namespace MESUtils
 
         private void FormUserCheck_FormClosing(object sender, FormClosingEventArgs e)
         {
+            // Mono ends a hidden modal dialog (Login, Skip Login) with UserClosing too.
+            if (!this.Visible)
+            {
+                return;
+            }
             this.Tag = e.CloseReason;
             if (e.CloseReason == CloseReason.UserClosing)
             {
