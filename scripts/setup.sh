@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Installs what the project needs on a Debian machine (as root) and starts the services:
-# MariaDB with the MTL_MES database. Sourced by the other scripts; safe to run again.
+# MariaDB with the MTL_MES database, and the update server stand-in as https://updates.example
+# serving run/updates (a fresh copy of stubs/update). Sourced by the other scripts; safe to run again.
 set -e
 ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 SUDO=""; [ "$(id -u)" = 0 ] || SUDO=sudo
@@ -24,3 +25,22 @@ GRANT ALL ON mtl_mes.* TO 'mtl'@'localhost';
 SQL
 $SUDO mariadb mtl_mes < "$ROOT/001_MESUtils/mtl_mes.sql"
 $SUDO mariadb mtl_mes -e "INSERT IGNORE INTO mtl_unit (psn, work_order) VALUES ('PSN0001', 'WO-0001'), ('PSN0002', 'WO-0001'), ('PSN0003', 'WO-0001');"
+
+# The update server stand-in: a self-signed certificate for updates.example, trusted by the
+# system and by Mono, and a hosts entry that points the name at this machine.
+CERT=/etc/sua-updates
+if [ ! -f $CERT/cert.pem ]; then
+    $SUDO mkdir -p $CERT
+    $SUDO openssl req -x509 -newkey rsa:2048 -nodes -days 3650 -subj /CN=updates.example \
+        -addext subjectAltName=DNS:updates.example -keyout $CERT/key.pem -out $CERT/cert.pem 2>/dev/null
+    $SUDO cp $CERT/cert.pem /usr/local/share/ca-certificates/updates-example.crt
+    $SUDO update-ca-certificates >/dev/null
+    $SUDO cert-sync /etc/ssl/certs/ca-certificates.crt >/dev/null
+fi
+grep -q " updates.example" /etc/hosts || echo "127.0.0.1 updates.example" | $SUDO tee -a /etc/hosts >/dev/null
+rm -rf "$ROOT/run/updates" && mkdir -p "$ROOT/run/updates" && cp -r "$ROOT/stubs/update" "$ROOT/run/updates/"
+if ! python3 -c "import socket; socket.create_connection(('127.0.0.1', 443), 1)" 2>/dev/null; then
+    $SUDO nohup python3 "$ROOT/stubs/update_server.py" "$ROOT/run/updates" $CERT/cert.pem $CERT/key.pem \
+        >/dev/null 2>&1 &
+    sleep 1
+fi

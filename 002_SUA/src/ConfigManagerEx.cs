@@ -1,3 +1,5 @@
+using MESUtils;
+
 namespace SUA
 {
     /// <summary>

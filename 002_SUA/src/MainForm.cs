@@ -199,7 +199,7 @@ namespace SUA
                     return;
                 }
                 Thread.Sleep(3000);
-                Program.form.ConnectAndGetDeviceName(0);
+                Program.form.ConnectAndGetDeviceName(devicesListIndex);
                 if (mDeviceName.Contains("F019"))
                 {
                     GetDownloadUrl("Update", "F019", out mUpdateVersion, out mUpdateUrl);
@@ -680,6 +680,14 @@ namespace SUA
                     plStatus.Controls.Add(r5);
                 }
             }
+            else if (mCurrentIndex == BACK_UP)
+            {
+                mCurrentIndex = REPAIRING;
+                r4.Location = new Point(0, 0);
+                plStatus.Controls.Remove(b0);
+                plStatus.Controls.Add(r4);
+                RepairThread();
+            }
             else if (mCurrentIndex == RESTORING)
             {
                 mCurrentIndex = RESTORE_SUCCESSFUL;
@@ -767,7 +775,7 @@ namespace SUA
             { IsBackground = true }.Start();
         }
 
-        private void BackupThread()
+        public void BackupThread()
         {
             new Thread(() =>
             {
