@@ -182,16 +182,106 @@ namespace Tests
             Assert.True(TestUtils.WaitFor(() => form.IsDisposed || !form.Visible, 5));
         }
 
-        [Fact]
-        public void SameVersionOffersTheRepair()
+        /// <summary>
+        /// Plugs in a phone with the version that Update.xml offers, so the repair is offered.
+        /// </summary>
+        private string ToRepairOffer()
         {
-            Phone(Diag, "F019_R013");
+            string phone = Phone(Diag, "F019_R013");
+            MainForm.mRepairVersion = null;
             Start();
             Assert.True(TestUtils.WaitFor(() => form.u0.pbRight.Enabled, 5));
             Click(form.u0.pbRight);
             Assert.True(At(MainForm.SOFTWARE_REPAIR));
             Assert.True(TestUtils.WaitFor(() => form.ur.Controls.Find("labVersion", true)[0].Text.EndsWith(": F019_R013"), 10));
+            return phone;
+        }
+
+        [Fact]
+        public void SameVersionOffersTheRepair()
+        {
+            ToRepairOffer();
             Assert.Equal("VELTENOR-F019", form.ur.Controls.Find("labDevice", true)[0].Text);
+        }
+
+        [Fact]
+        public void BackupRepairAndRestoreKeepTheUserFiles()
+        {
+            string phone = ToRepairOffer();
+            File.WriteAllText(Path.Combine(phone, "efs", "contacts.txt"), "Alice");
+            Next();
+            Assert.True(At(MainForm.REPAIR_STEP_TIPS, 30));
+            Assert.Equal(form.r3.panel1.Width, form.r3.labGreen.Width);
+            Next();
+            Assert.True(At(MainForm.GOOGLE_ACCOUNT_INFO));
+            Next();
+            Assert.True(At(MainForm.WHAT_TO_DO));
+            Next("btnBackup");
+            Assert.True(At(MainForm.BACK_UP));
+            Next("btnBackup");
+            Assert.True(At(MainForm.RESTORE_TIPS));
+            Assert.Equal("Alice", File.ReadAllText(Path.Combine(Work, "BackUp", "contacts.txt")));
+            Assert.True(File.Exists(Path.Combine(phone, "system")));
+            Assert.Empty(Directory.GetFiles(Path.Combine(phone, "efs")));
+
+            Directory.Move(phone, Path.Combine(Work, "unplugged"));
+            Assert.True(TestUtils.WaitFor(() => form.mConnectDevicesCount == 0, 5));
+            Click(form.rs0.pbRight);
+            Assert.True(TestUtils.WaitFor(() => Dialogs.Count > 0, 5));
+            Assert.StartsWith("DialogDeviceNotFound", Dialogs[0]);
+            Directory.Move(Path.Combine(Work, "unplugged"), phone);
+            Assert.True(TestUtils.WaitFor(() => form.mConnectDevicesCount == 1, 5));
+            Click(form.rs0.pbRight);
+            Assert.True(At(MainForm.BEGIN_RESTORE));
+            Next();
+            Assert.True(At(MainForm.RESTORE_SUCCESSFUL));
+            Assert.Equal("Alice", File.ReadAllText(Path.Combine(phone, "efs", "contacts.txt")));
+        }
+
+        [Fact]
+        public void RepairNowResumesTheDownloadAndTriesAgainAfterAFailedFlash()
+        {
+            byte[] zip = new System.Net.WebClient().DownloadData("https://updates.example/update/F019_R013_repair.zip");
+            File.WriteAllBytes(Path.Combine(Work, "F019_R013_repair.zip"), zip.Take(zip.Length / 2).ToArray());
+            string phone = ToRepairOffer();
+            Next();
+            Assert.True(At(MainForm.REPAIR_STEP_TIPS, 30));
+            Assert.False(File.Exists(Path.Combine(Work, "F019_R013_repair.zip")));
+
+            string patch = Path.Combine(Work, "galbelix_sample", "patch0.xml");
+            File.Move(patch, patch + ".bak");
+            OnDialog = d =>
+            {
+                File.Move(patch + ".bak", patch);
+                Click(d.Controls.Find("btnTryAgain", true)[0]);
+                return true;
+            };
+            Next();
+            Next();
+            Assert.True(At(MainForm.WHAT_TO_DO));
+            Next("btnRepair");
+            Assert.True(At(MainForm.REPAIR_SUCCESSFUL, 20));
+            Assert.StartsWith("DialogRepairUnsuccessful", Dialogs[0]);
+            Assert.True(File.Exists(Path.Combine(phone, "system")));
+        }
+
+        [Fact]
+        public void RepairPackageMissingOnTheServerFailsTheDownload()
+        {
+            string xml = Path.Combine(TestUtils.RepoRoot(), "run", "updates", "update", "Update.xml");
+            string served = File.ReadAllText(xml);
+            File.WriteAllText(xml, served.Replace("F019_R013_repair.zip", "missing.zip"));
+            try
+            {
+                ToRepairOffer();
+                Next();
+                Assert.True(TestUtils.WaitFor(() => Dialogs.Count > 0, 15));
+                Assert.StartsWith("DialogDownloadFail: Remote file does not exist.", Dialogs[0]);
+            }
+            finally
+            {
+                File.WriteAllText(xml, served);
+            }
         }
 
         [Theory]
