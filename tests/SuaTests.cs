@@ -160,6 +160,9 @@ namespace Tests
             Assert.True(TestUtils.WaitFor(() => Dialogs.Count > 0, 5));
             Assert.StartsWith("DialogDeviceNotFound", Dialogs[0]);
             Assert.True(At(MainForm.WHICH_DEVICES));
+            list.SelectedIndex = 1;
+            Next();
+            Assert.True(TestUtils.WaitFor(() => MainForm.GetDeviceName() == "VELTENOR-F119", 10));
         }
 
         [Fact]
