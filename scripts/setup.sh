@@ -39,8 +39,10 @@ if [ ! -f $CERT/cert.pem ]; then
 fi
 grep -q " updates.example" /etc/hosts || echo "127.0.0.1 updates.example" | $SUDO tee -a /etc/hosts >/dev/null
 rm -rf "$ROOT/run/updates" && mkdir -p "$ROOT/run/updates" && cp -r "$ROOT/stubs/update" "$ROOT/run/updates/"
-$SUDO pkill -f "stubs/update_server.py" || true
+PIDFILE="$ROOT/run/update_server.pid"
+if [ -f "$PIDFILE" ]; then $SUDO kill "$(cat "$PIDFILE")" 2>/dev/null || true; fi
 $SUDO nohup python3 "$ROOT/stubs/update_server.py" "$ROOT/run/updates" $CERT/cert.pem $CERT/key.pem >/dev/null 2>&1 &
+echo $! > "$PIDFILE"
 for i in 1 2 3 4 5 6 7 8 9 10; do
     python3 -c "import socket; socket.create_connection(('127.0.0.1', 443), 1)" 2>/dev/null && break
     sleep 0.5

@@ -1,10 +1,12 @@
 #!/usr/bin/env python3
 """Stand-in for the factory MES web service NPI.asmx (HTTP GET, answers as ASMX does).
 
-Usage: mes_server.py PORT [UNITS_FILE]
-UNITS_FILE holds one unit a line: SN|IMEI|MEID|WIFI|BT. A unit is found by its SN or IMEI.
+Usage: mes_server.py PORT
+mes_units.txt beside this script holds one unit a line: SN|IMEI|MEID|WIFI|BT. A unit is found
+by its SN or IMEI.
 Station results live in memory for as long as the server runs.
 """
+import os
 import sys
 from http.server import ThreadingHTTPServer, BaseHTTPRequestHandler
 from urllib.parse import urlparse, parse_qs
@@ -99,7 +101,6 @@ class Handler(BaseHTTPRequestHandler):
 
 if __name__ == "__main__":
     port = int(sys.argv[1])
-    path = sys.argv[2] if len(sys.argv) > 2 else __file__.rsplit("/", 1)[0] + "/mes_units.txt"
-    with open(path) as f:
+    with open(os.path.join(os.path.dirname(os.path.abspath(__file__)), "mes_units.txt")) as f:
         units = [l.strip().split("|")[:5] + [""] for l in f if l.strip()]
     ThreadingHTTPServer(("127.0.0.1", port), Handler).serve_forever()

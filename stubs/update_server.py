@@ -1,11 +1,11 @@
 #!/usr/bin/env python3
 """Stand-in for the maker's update server: HTTPS static files on 127.0.0.1.
 
-Usage: update_server.py ROOT CERT KEY [PORT]   (PORT defaults to 443)
-Serves ROOT's files at their paths and answers HEAD and Range requests (206), so a download
-that broke off resumes. A request for X.zip where X is a folder gets that folder's contents
-zipped (made the same each time, so the ranges of one download fit together). Bodies go out
-at RATE bytes a second (environment UPDATE_SERVER_RATE, default 2048), as over a slow line.
+Usage: update_server.py ROOT CERT KEY
+Serves ROOT's files at their paths on port 443 and answers HEAD and Range requests (206), so a
+download that broke off resumes. A request for X.zip where X is a folder gets that folder's
+contents zipped (made the same each time, so the ranges of one download fit together). Bodies
+go out at 2048 bytes a second, as over a slow line.
 The scripts reach it as updates.example through a hosts entry and a trusted self-signed cert.
 """
 import io
@@ -66,10 +66,9 @@ class Handler(BaseHTTPRequestHandler):
         if status == 206:
             self.send_header("Content-Range", "bytes %d-%d/%d" % (start, end, len(data)))
         self.end_headers()
-        rate = int(os.environ.get("UPDATE_SERVER_RATE", "2048"))
         for i in range(start, end + 1 if body else start, 512):
             self.wfile.write(data[i:min(i + 512, end + 1)])
-            time.sleep(512 / rate)
+            time.sleep(512 / 2048)
 
     def do_HEAD(self):
         self.answer(False)
@@ -80,8 +79,7 @@ class Handler(BaseHTTPRequestHandler):
 
 if __name__ == "__main__":
     ROOT = os.path.realpath(sys.argv[1])
-    port = int(sys.argv[4]) if len(sys.argv) > 4 else 443
-    server = ThreadingHTTPServer(("127.0.0.1", port), Handler)
+    server = ThreadingHTTPServer(("127.0.0.1", 443), Handler)
     context = ssl.SSLContext(ssl.PROTOCOL_TLS_SERVER)
     context.load_cert_chain(sys.argv[2], sys.argv[3])
     server.socket = context.wrap_socket(server.socket, server_side=True)

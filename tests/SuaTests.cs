@@ -201,16 +201,10 @@ namespace Tests
         }
 
         [Fact]
-        public void SameVersionOffersTheRepair()
-        {
-            ToRepairOffer();
-            Assert.Equal("VELTENOR-F019", form.ur.Controls.Find("labDevice", true)[0].Text);
-        }
-
-        [Fact]
         public void BackupRepairAndRestoreKeepTheUserFiles()
         {
             string phone = ToRepairOffer();
+            Assert.Equal("VELTENOR-F019", form.ur.Controls.Find("labDevice", true)[0].Text);
             File.WriteAllText(Path.Combine(phone, "efs", "contacts.txt"), "Alice");
             Next();
             Assert.True(At(MainForm.REPAIR_STEP_TIPS, 30));
