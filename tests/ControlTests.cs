@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Windows.Forms;
 using MESUtils;
 using Xunit;
@@ -26,10 +27,17 @@ namespace Tests
 
             MandatoryInput.Stop();
             Assert.False(box.Enabled);
-            form.TopMost = false;
             other.Enabled = true;
             other.Focus();
             Assert.True(TestUtils.WaitFor(() => other.Focused, 2));
+
+            // From another thread Start returns only at Stop, also after a Stop that no one awaited.
+            bool returned = false;
+            new System.Threading.Thread(() => { MandatoryInput.Start(form, box); returned = true; }).Start();
+            Assert.True(TestUtils.WaitFor(() => box.Enabled, 2));
+            Assert.False(TestUtils.WaitFor(() => returned, 0.5));
+            MandatoryInput.Stop();
+            Assert.True(TestUtils.WaitFor(() => returned, 2));
             form.Dispose();
         }
 
@@ -62,7 +70,17 @@ namespace Tests
             timer.Stop();
             TestUtils.WaitFor(() => false, 0.3);
             Assert.True(timer.GetTimeSpan() <= TimeSpan.FromMilliseconds(100));
+
+            // A tick before the control has a window (a Start in a form's constructor) only counts.
+            // Ticks come on a pool thread, whose exceptions the test host hides, so this one runs here.
+            typeof(TimerControl).GetMethod("timerCallback", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new TimerControl(), new object[] { null });
+
+            // Closing the form while the clock runs ends its timer.
+            timer.Start();
             form.Dispose();
+            held = timer.GetTimeSpan();
+            TestUtils.WaitFor(() => false, 0.3);
+            Assert.Equal(held, timer.GetTimeSpan());
         }
     }
 }

@@ -55,7 +55,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UnknownModeBecomesProductionAndSkipLoginWritesLabOnce()
+        public void UnknownModeBecomesProductionAndSkipLoginLastsOneStart()
         {
             FormUserCheck f = Login("WorkMode=other");
             string written = null;
@@ -69,6 +69,19 @@ namespace Tests
             Assert.Equal("labonce", new Config(mIni).ReadString("General", "WorkMode", ""));
             Assert.Equal("labonce", f.GetWorkMode());
             Assert.False(f.IsNeedSubmitInfo());
+
+            // The next start asks for the login again, and then submits results.
+            FormUserCheck next = new FormUserCheck(new Config(mIni));
+            TestUtils.WhenShown(() =>
+            {
+                foreach (string box in new[] { "tbUserCode", "tbPassword", "tbResCode" })
+                {
+                    TestUtils.Find<TextBox>(next, box).Text = "x";
+                }
+                TestUtils.Find<Button>(next, "btnLogin").PerformClick();
+            });
+            Assert.True(next.ShowDialogIfNeed());
+            Assert.True(next.IsNeedSubmitInfo());
         }
 
         [Fact]
@@ -117,6 +130,11 @@ namespace Tests
                     Assert.Contains(">OK<", f.ST02WriteWithPCBA("869999999999999", "PSN0002", "op1"));
                     Assert.Contains(">OK<", f.M4020IMEIICCID("869999999999999", "89860000000000000001", "op1"));
                     Assert.Contains("PSN0002|869999999999999|", f.GetUnitInfo("PSN0002"));
+
+                    // A service that can't be reached passes no unit and records no result.
+                    f = Login("FactoryCode=1\nIP=127.0.0.1\nPort=" + TestUtils.FreePort());
+                    Assert.False(f.CheckStation("PSN0003", out err));
+                    Assert.False(f.SetStation("PSN0003", true, out err));
                 }
                 finally
                 {

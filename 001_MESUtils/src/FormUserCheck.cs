@@ -150,6 +150,7 @@ namespace MESUtils
             {
                 //默认量产
                 mConfig.WriteString(SECTION_NAME, WORK_MODE, WorkMode.PRODUCTION);
+                mWorkMode = WorkMode.PRODUCTION;
                 ShowDialog();
             }
 
@@ -192,7 +193,7 @@ namespace MESUtils
             }
             catch (Exception ex)
             {
-                return "Sync_CheckStation发生异常：" + ex.Message;
+                return "NG: Sync_CheckStation发生异常：" + ex.Message;
             }
         }
         public string Sync_SetStation(string imei, string status, string station, string type, string user)
@@ -216,7 +217,7 @@ namespace MESUtils
             }
             catch (Exception ex)
             {
-                return "Sync_SetStation发生异常：" + ex.Message;
+                return "NG: Sync_SetStation发生异常：" + ex.Message;
             }
         }
 
@@ -241,7 +242,7 @@ namespace MESUtils
             }
             catch (Exception ex)
             {
-                return "ST02WriteWithPCBA发生异常：" + ex.Message;
+                return "NG: ST02WriteWithPCBA发生异常：" + ex.Message;
             }
         }
         public string M4020IMEIICCID(string imei, string iccid, string user)
@@ -300,6 +301,11 @@ namespace MESUtils
                         wifi = info_info[3];
                         bt = info_info[4].Substring(0, 12);
                     }
+                    else
+                    {
+                        errorMessage = "Mes return too few fields: " + MESinfo;
+                        return false;
+                    }
                     return true;
                 }
                 catch (Exception ex)
@@ -336,6 +342,11 @@ namespace MESUtils
                         imei = info_info[1];
                         wifi = info_info[3];
                         bt = info_info[4].Substring(0, 12);
+                    }
+                    else
+                    {
+                        errorMessage = "Mes return too few fields: " + MESinfo;
+                        return false;
                     }
                     return true;
                 }

@@ -9,6 +9,7 @@ namespace MESUtils
         static System.Windows.Forms.Timer sTimer;
         static Form sForm;
         static TextBox sTextBox;
+        static bool sTopMost;
 
         public static void Start(TextBox textbox)
         {
@@ -25,6 +26,8 @@ namespace MESUtils
         {
             if (form.InvokeRequired)
             {
+                // A Stop with no caller waiting left the event set; clear it so this call waits.
+                mEvent.Reset();
                 form.Invoke((Action)delegate
                 {
                     Start(form, textbox);
@@ -52,6 +55,7 @@ namespace MESUtils
             textbox.Text = "";
             textbox.Enabled = true;
             textbox.Focus();
+            sTopMost = form.TopMost;
             sForm = form;
             sTextBox = textbox;
         }
@@ -112,6 +116,7 @@ namespace MESUtils
             {
                 sTextBox.Enabled = (bool)vtemp;
             }
+            sForm.TopMost = sTopMost;
 
             mEvent.Set();
         }

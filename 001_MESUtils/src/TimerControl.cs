@@ -30,7 +30,7 @@ namespace MESUtils
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Brush brush = new SolidBrush(Color.Black);
+            Brush brush = Brushes.Black;
             // The 10,10 offset matches the 20-pixel padding added in the constructor.
             e.Graphics.DrawString(mTimeSpan.ToString(), this.Font, brush, new PointF(10, 10));
         }
@@ -62,8 +62,11 @@ namespace MESUtils
             // Increment the TimeSpan by Interval milliseconds.
             mTimeSpan = mTimeSpan.Add(new TimeSpan(10000 * Interval));
 
-            // Refresh the component.
-            this.Invoke(new Action(() => Refresh()));
+            // Refresh the component once it has a window to draw in.
+            if (IsHandleCreated)
+            {
+                this.Invoke(new Action(() => Refresh()));
+            }
         }
 
         public TimeSpan GetTimeSpan()
@@ -80,6 +83,10 @@ namespace MESUtils
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing)
+            {
+                mTimer.Dispose();
             }
             base.Dispose(disposing);
         }
