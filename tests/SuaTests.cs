@@ -34,6 +34,7 @@ namespace Tests
                 if (Directory.Exists(dir)) Directory.Delete(dir, true);
             }
             foreach (string dir in Directory.GetDirectories(Work, "galbelix_*")) Directory.Delete(dir, true);
+            File.Delete(Path.Combine(Work, "F019_R013_repair.zip"));
             Directory.CreateDirectory("Signed_driver");
             File.Copy(Path.Combine(TestUtils.RepoRoot(), "stubs", "Signed_driver", "qcser.inf"), "Signed_driver/qcser.inf");
             Dialogs.Clear();
@@ -281,11 +282,23 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void BrokenRepairPackageStopsAtTheDownload()
+        {
+            File.WriteAllBytes(Path.Combine(Work, "F019_R013_repair.zip"), new byte[1024]);
+            ToRepairOffer();
+            Next();
+            Assert.True(TestUtils.WaitFor(() => Dialogs.Count > 0, 15));
+            Assert.StartsWith("DialogWentWrong", Dialogs[0]);
+            Assert.False(At(MainForm.REPAIR_STEP_TIPS, 3));
+        }
+
         [Theory]
         [InlineData(Diag, "F019_R01.2", "DialogWentWrong: Sorry, we weren't able to update your device, because the software version of your feature phone is illegal!")]
         [InlineData(Diag, "X999_R001", "DialogWentWrong: Sorry, we weren't able to Update your device. We attempt to get your device software version failed")]
+        [InlineData(Diag, "F019", "DialogWentWrong: Connect phone failed: ", "DialogWentWrong: Sorry, we weren't able to Update your device.")]
         [InlineData("Qualcomm HS-USB QDLoader 9008 (COM5)", "F019_R012", "DialogErrorMode: ")]
-        public void UpdateCheckErrorsEndInTheirDialogs(string port, string version, string dialog)
+        public void UpdateCheckErrorsEndInTheirDialogs(string port, string version, string dialog, string then = null)
         {
             Phone(port, version);
             Start();
@@ -293,6 +306,11 @@ namespace Tests
             Click(form.u0.pbRight);
             Assert.True(TestUtils.WaitFor(() => Dialogs.Count > 0, 15));
             Assert.StartsWith(dialog, Dialogs[0]);
+            if (then != null)
+            {
+                Assert.True(TestUtils.WaitFor(() => Dialogs.Count > 1, 15));
+                Assert.StartsWith(then, Dialogs[1]);
+            }
         }
     }
 }

@@ -320,7 +320,11 @@ namespace SUA
                 var stream = webClient.OpenRead("https://updates.example/update/Update.xml");
                 var xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
-                xmlDoc.Load(stream);
+                using (webClient)
+                using (stream)
+                {
+                    xmlDoc.Load(stream);
+                }
                 var root = xmlDoc.SelectSingleNode("Software");
                 foreach (XmlNode node in root)
                 {
@@ -399,6 +403,7 @@ namespace SUA
             catch (Exception ex)
             {
                 Log.E(ex);
+                mDeviceName = "VELTENOR-F000";
                 this.ShowWentWrongDialog("Connect phone failed: " + ex.Message);
             }
             finally
@@ -546,6 +551,7 @@ namespace SUA
             bool flag = false;
             long totalLen = 0;
             FileStream fs = null;
+            Stream responseStream = null;
             if (localFile == "" || localFile == null)
             {
                 localFile = Environment.CurrentDirectory;
@@ -595,7 +601,7 @@ namespace SUA
                 {
                     request.AddRange((int)totalLen);
                 }
-                Stream responseStream = request.GetResponse().GetResponseStream();
+                responseStream = request.GetResponse().GetResponseStream();
                 byte[] bytes = new byte[512];
                 int length2 = responseStream.Read(bytes, 0, bytes.Length);
                 long downLen = totalLen;
@@ -628,6 +634,10 @@ namespace SUA
                 if (fs != null)
                 {
                     fs.Close();
+                }
+                if (responseStream != null)
+                {
+                    responseStream.Close();
                 }
             }
             return flag;
@@ -729,6 +739,7 @@ namespace SUA
                         {
                             ShowWentWrongDialog(str + "Sorry, we weren't able to repair your device. You can try again or contact Solveto Customer Service at support@customer-care.example.");
                         }
+                        return;
                     }
                     ChangeUI();
                 }

@@ -28,6 +28,7 @@ namespace SUA
 				Program.form = new MainForm();
 				int handle = Program.form.Handle.ToInt32();
 				Application.Run(Program.form);
+				GC.KeepAlive(mutex);
 				new IntPtr(handle);
 				return;
 			}
