@@ -78,6 +78,7 @@ namespace Tests
             // Closing the form while the clock runs ends its timer.
             timer.Start();
             form.Dispose();
+            TestUtils.WaitFor(() => false, 0.1);
             held = timer.GetTimeSpan();
             TestUtils.WaitFor(() => false, 0.3);
             Assert.Equal(held, timer.GetTimeSpan());
