@@ -23,7 +23,7 @@ CREATE USER IF NOT EXISTS 'mtl'@'localhost' IDENTIFIED BY 'mtl';
 GRANT ALL ON mtl_mes.* TO 'mtl'@'%';
 GRANT ALL ON mtl_mes.* TO 'mtl'@'localhost';
 SQL
-$SUDO mariadb mtl_mes < "$ROOT/001_MESUtils/mtl_mes.sql"
+$SUDO mariadb mtl_mes < "$ROOT/MESUtils/mtl_mes.sql"
 $SUDO mariadb mtl_mes -e "INSERT IGNORE INTO mtl_unit (psn, work_order) VALUES ('PSN0001', 'WO-0001'), ('PSN0002', 'WO-0001'), ('PSN0003', 'WO-0001');"
 
 # The update server stand-in: a self-signed certificate for updates.example, trusted by the

@@ -5,10 +5,10 @@
 set -e
 source "$(dirname "${BASH_SOURCE[0]}")/setup.sh"
 cd "$ROOT"
-dotnet build 002_SUA/SUA.csproj >/dev/null
+dotnet build SUA/SUA.csproj >/dev/null
 WORK="$ROOT/run/sua"
 mkdir -p "$WORK"
-cp -r 002_SUA/bin/Debug/net48/. "$WORK/"
+cp -r SUA/bin/Debug/net48/. "$WORK/"
 cp -r stubs/Signed_driver "$WORK/"
 PHONE="$WORK/phones/Qualcomm HS-USB Diagnostics 9091 (COM12)"
 if [ ! -d "$PHONE" ]; then
