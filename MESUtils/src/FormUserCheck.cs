@@ -3,13 +3,8 @@ using System.Text;
 using System.Windows.Forms;
 using System.Net;
 using System.IO;
-using System.Drawing.Printing;
-using MESUtils;
-
-using OTAPort = System.IO.Ports.SerialPort;
 
 using Qualcomm.QMSL;
-using System.Management;
 namespace MESUtils
 {
     public partial class FormUserCheck : Form
@@ -293,13 +288,13 @@ namespace MESUtils
             {
                 try
                 {
-                    string[] info_info = MESinfo.Split('|');
-                    if (info_info.Length >= 5)
+                    string[] fields = MESinfo.Split('|');
+                    if (fields.Length >= 5)
                     {
-                        sn = info_info[0].Substring(info_info[0].LastIndexOf(">") + 1);
-                        imei = info_info[1];
-                        wifi = info_info[3];
-                        bt = info_info[4].Substring(0, 12);
+                        sn = fields[0].Substring(fields[0].LastIndexOf(">") + 1);
+                        imei = fields[1];
+                        wifi = fields[3];
+                        bt = fields[4].Substring(0, 12);
                     }
                     else
                     {
@@ -335,13 +330,13 @@ namespace MESUtils
             {
                 try
                 {
-                    string[] info_info = MESinfo.Split('|');
-                    if (info_info.Length >= 5)
+                    string[] fields = MESinfo.Split('|');
+                    if (fields.Length >= 5)
                     {
-                        sn = info_info[0].Substring(info_info[0].LastIndexOf(">") + 1);
-                        imei = info_info[1];
-                        wifi = info_info[3];
-                        bt = info_info[4].Substring(0, 12);
+                        sn = fields[0].Substring(fields[0].LastIndexOf(">") + 1);
+                        imei = fields[1];
+                        wifi = fields[3];
+                        bt = fields[4].Substring(0, 12);
                     }
                     else
                     {

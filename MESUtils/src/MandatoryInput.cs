@@ -111,10 +111,10 @@ namespace MESUtils
             sTimer = null;
 
             sTextBox.LostFocus -= Textbox_LostFocus;
-            object vtemp = sTextBox.Tag;
-            if (vtemp != null)
+            object wasEnabled = sTextBox.Tag;
+            if (wasEnabled != null)
             {
-                sTextBox.Enabled = (bool)vtemp;
+                sTextBox.Enabled = (bool)wasEnabled;
             }
             sForm.TopMost = sTopMost;
 

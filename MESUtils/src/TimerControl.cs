@@ -30,9 +30,8 @@ namespace MESUtils
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
-            Brush brush = Brushes.Black;
             // The 10,10 offset matches the 20-pixel padding added in the constructor.
-            e.Graphics.DrawString(mTimeSpan.ToString(), this.Font, brush, new PointF(10, 10));
+            e.Graphics.DrawString(mTimeSpan.ToString(), this.Font, Brushes.Black, new PointF(10, 10));
         }
 
         public void Start()
