@@ -14,7 +14,7 @@ namespace SUA
         /// These strings are the stored item names, so changing one means a value saved under the
         /// old name is no longer read.
         /// </summary>
-        private const string PTN_PROG_FIREHORSE = "PatternProgFirehose";
+        private const string PTN_PROG_FIREHOSE = "PatternProgFirehose";
         private const string PTN_RAW_PROGRAM = "PatternRawProgram";
         private const string PTN_PATCH = "PatternPatch";
         private const string PTN_QUALCOM_DOWNLOAD_PORT = "PatternQualcomDownloadPort";
@@ -37,13 +37,13 @@ namespace SUA
                 {
                     // For example, "prog_emmc_firehose_8953_ddr.mbn" matches: four digits, then up
                     // to five non-space characters before ".mbn".
-                    _patternProgFirehose = ReadConfigItem(PTN_PROG_FIREHORSE, "^prog_emmc_firehose_\\d{4}\\S{0,5}(\\.mbn)$");
+                    _patternProgFirehose = ReadConfigItem(PTN_PROG_FIREHOSE, "^prog_emmc_firehose_\\d{4}\\S{0,5}(\\.mbn)$");
                 }
                 return _patternProgFirehose;
             }
             set
             {
-                WriteConfigItem(PTN_PROG_FIREHORSE, value);
+                WriteConfigItem(PTN_PROG_FIREHOSE, value);
             }
         }
         public static string PatternRawProgram

@@ -120,12 +120,12 @@ namespace SUA
             }
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
             u1.Location = new Point(0, 0);
             this.plStatus.Controls.Add(u0);
             u0.pbRight.Enabled = false;
-            string str; DriverInstall.PreInstallDriver(Environment.CurrentDirectory + "\\" + "Signed_driver" + "\\" + "qcser.inf", out str);
+            DriverInstall.PreInstallDriver(Environment.CurrentDirectory + "\\" + "Signed_driver" + "\\" + "qcser.inf", out _);
             string updateFile = Environment.CurrentDirectory + "\\" + "ToolAutoUpdate.exe";
             if (File.Exists(updateFile))
             {
@@ -166,7 +166,7 @@ namespace SUA
             }
         }
 
-        private void Form1_FormClosing(object sender, FormClosingEventArgs e)
+        private void MainForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             mPortDetector.Stop();
         }
@@ -230,15 +230,15 @@ namespace SUA
             {
                 int dstVer = int.Parse(mUpdateVersion.Split('_')[1].TrimStart('R'));
                 int srcVer;
-                string str = mSoftwareVersion.Split('_')[1].TrimStart('R');
-                if (str.Contains("."))
+                string srcVerText = mSoftwareVersion.Split('_')[1].TrimStart('R');
+                if (srcVerText.Contains("."))
                 {
                     ShowWentWrongDialog("Sorry, we weren't able to update your device, because the software version of your feature phone is illegal!");
                     return;
                 }
                 else
                 {
-                    srcVer = int.Parse(str);
+                    srcVer = int.Parse(srcVerText);
                 }
                 if (mUpdateVersion.Split('_')[0].Equals(mSoftwareVersion.Split('_')[0])
                     && dstVer > srcVer)
@@ -548,7 +548,7 @@ namespace SUA
         public bool FileDownload(string url, string localFile, out string errMsg)
         {
             errMsg = "";
-            bool flag = false;
+            bool result = false;
             long totalLen = 0;
             FileStream fs = null;
             Stream responseStream = null;
@@ -603,30 +603,30 @@ namespace SUA
                 }
                 responseStream = request.GetResponse().GetResponseStream();
                 byte[] bytes = new byte[512];
-                int length2 = responseStream.Read(bytes, 0, bytes.Length);
+                int readLength = responseStream.Read(bytes, 0, bytes.Length);
                 long downLen = totalLen;
                 int progress = 0;
-                while (length2 > 0)
+                while (readLength > 0)
                 {
-                    downLen += length2;
+                    downLen += readLength;
                     int percent = (int)(downLen * 100L / length);
                     if (progress != percent)
                     {
                         progress = percent;
                     }
-                    fs.Write(bytes, 0, length2);
-                    length2 = responseStream.Read(bytes, 0, bytes.Length);
+                    fs.Write(bytes, 0, readLength);
+                    readLength = responseStream.Read(bytes, 0, bytes.Length);
 
                     UpdateProgress(percent, r3.labGreen, r3.panel1);
                 }
                 fs.Close();
                 responseStream.Close();
-                flag = true;
+                result = true;
             }
             catch (Exception ex)
             {
                 Log.E(ex);
-                flag = false;
+                result = false;
                 errMsg = "Exception occurred: " + ex.Message + "Sorry, we weren't able to repair your device. You can try again or contact Solveto Customer Service at support@customer-care.example.";
             }
             finally
@@ -640,7 +640,7 @@ namespace SUA
                     responseStream.Close();
                 }
             }
-            return flag;
+            return result;
         }
 
         private void UpdateProgress(int percent, Label label, Panel panel)
@@ -717,8 +717,8 @@ namespace SUA
                     Thread.Sleep(3000);
                     string filePath = mRepairPath + "\\" + REPAIR_NAME_INCLUDE_EXTENSION;
                     string outPath = mRepairPath;
-                    string str;
-                    if (UnzipUtils.UnpackFileRarOrZip(filePath, outPath, out str))
+                    string unpackError;
+                    if (UnzipUtils.UnpackFileRarOrZip(filePath, outPath, out unpackError))
                     {
                         try
                         {
@@ -735,9 +735,9 @@ namespace SUA
                     }
                     else
                     {
-                        if (!str.Equals(""))
+                        if (!unpackError.Equals(""))
                         {
-                            ShowWentWrongDialog(str + "Sorry, we weren't able to repair your device. You can try again or contact Solveto Customer Service at support@customer-care.example.");
+                            ShowWentWrongDialog(unpackError + "Sorry, we weren't able to repair your device. You can try again or contact Solveto Customer Service at support@customer-care.example.");
                         }
                         return;
                     }
@@ -1036,8 +1036,8 @@ namespace SUA
             this.Name = "MainForm";
             this.StartPosition = FormStartPosition.CenterScreen;
             this.Text = "SUA";
-            this.FormClosing += new FormClosingEventHandler(this.Form1_FormClosing);
-            this.Load += new EventHandler(this.Form1_Load);
+            this.FormClosing += new FormClosingEventHandler(this.MainForm_FormClosing);
+            this.Load += new EventHandler(this.MainForm_Load);
             this.plMove.ResumeLayout(false);
             ((ISupportInitialize)(this.pictureBox4)).EndInit();
             ((ISupportInitialize)(this.pictureBox3)).EndInit();

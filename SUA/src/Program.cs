@@ -17,10 +17,10 @@ namespace SUA
 		[STAThread]
 		private static void Main()
 		{
-			// flag is true only if this call created the named mutex; otherwise another copy
+			// createdNew is true only if this call created the named mutex; otherwise another copy
 			// already has it and the warning is shown.
-			Mutex mutex = new Mutex(true, "single_test", out bool flag);
-			if (flag)
+			Mutex mutex = new Mutex(true, "single_test", out bool createdNew);
+			if (createdNew)
 			{
 				mutex.ReleaseMutex();
 				Application.EnableVisualStyles();
@@ -29,7 +29,6 @@ namespace SUA
 				int handle = Program.form.Handle.ToInt32();
 				Application.Run(Program.form);
 				GC.KeepAlive(mutex);
-				new IntPtr(handle);
 				return;
 			}
 			MessageBox.Show("The program is running!", "Warning", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
