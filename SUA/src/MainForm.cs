@@ -200,25 +200,25 @@ namespace SUA
                 }
                 Thread.Sleep(3000);
                 Program.form.ConnectAndGetDeviceName(devicesListIndex);
-                if (mDeviceName.Contains("F019"))
+                if (mDeviceName.Contains(GlobalConstString.DEVICE_PRE_PAID))
                 {
-                    GetDownloadUrl("Update", "F019", out mUpdateVersion, out mUpdateUrl);
+                    GetDownloadUrl(GlobalConstString.TYPE_UPDATE, GlobalConstString.DEVICE_PRE_PAID, out mUpdateVersion, out mUpdateUrl);
                     SkipToUpdateOrRepair();
                 }
-                else if (mDeviceName.Contains("F119"))
+                else if (mDeviceName.Contains(GlobalConstString.DEVICE_POST_PAY))
                 {
-                    GetDownloadUrl("Update", "F119", out mUpdateVersion, out mUpdateUrl);
+                    GetDownloadUrl(GlobalConstString.TYPE_UPDATE, GlobalConstString.DEVICE_POST_PAY, out mUpdateVersion, out mUpdateUrl);
                     SkipToUpdateOrRepair();
                 }
-                else if (mDeviceName.Contains("N20"))
+                else if (mDeviceName.Contains(GlobalConstString.DEVICE_N20))
                 {
-                    GetDownloadUrl("Update", "N20", out mUpdateVersion, out mUpdateUrl);
+                    GetDownloadUrl(GlobalConstString.TYPE_UPDATE, GlobalConstString.DEVICE_N20, out mUpdateVersion, out mUpdateUrl);
                     SkipToUpdateOrRepair();
                 }
                 else
                 {
                     Log.I(Log.LogInfo() + "Device name(" + mDeviceName + ") is invalid!");
-                    ShowWentWrongDialog("Sorry, we weren't able to Update your device. We attempt to get your device software version failed, please make sure your device is power on and you can try again!");
+                    ShowWentWrongDialog(GlobalConstString.ERROR_MESSAGE_UPDATE_GET_VERSION_FAILED);
                 }
             })
             { IsBackground = true }.Start();
@@ -233,7 +233,7 @@ namespace SUA
                 string srcVerText = mSoftwareVersion.Split('_')[1].TrimStart('R');
                 if (srcVerText.Contains("."))
                 {
-                    ShowWentWrongDialog("Sorry, we weren't able to update your device, because the software version of your feature phone is illegal!");
+                    ShowWentWrongDialog(GlobalConstString.ERROR_UPDATE_MESSAGE_ILLEGAL_SOFTWARE_VERSION);
                     return;
                 }
                 else
@@ -267,21 +267,21 @@ namespace SUA
                     ShowNoNetworkDialog();
                     return;
                 }
-                if (mDeviceName.Contains("F019"))
+                if (mDeviceName.Contains(GlobalConstString.DEVICE_PRE_PAID))
                 {
-                    GetDownloadUrl("Repair", "F019", out mRepairVersion, out mRepairUrl);
+                    GetDownloadUrl(GlobalConstString.TYPE_REPAIR, GlobalConstString.DEVICE_PRE_PAID, out mRepairVersion, out mRepairUrl);
                     REPAIR_NAME_INCLUDE_EXTENSION = mRepairUrl.Substring(mRepairUrl.LastIndexOf("/") + 1);
                     SkipToRepair();
                 }
-                else if (mDeviceName.Contains("F119"))
+                else if (mDeviceName.Contains(GlobalConstString.DEVICE_POST_PAY))
                 {
-                    GetDownloadUrl("Repair", "F119", out mRepairVersion, out mRepairUrl);
+                    GetDownloadUrl(GlobalConstString.TYPE_REPAIR, GlobalConstString.DEVICE_POST_PAY, out mRepairVersion, out mRepairUrl);
                     REPAIR_NAME_INCLUDE_EXTENSION = mRepairUrl.Substring(mRepairUrl.LastIndexOf("/") + 1);
                     SkipToRepair();
                 }
-                else if (mDeviceName.Contains("N20"))
+                else if (mDeviceName.Contains(GlobalConstString.DEVICE_N20))
                 {
-                    GetDownloadUrl("Repair", "N20", out mRepairVersion, out mRepairUrl);
+                    GetDownloadUrl(GlobalConstString.TYPE_REPAIR, GlobalConstString.DEVICE_N20, out mRepairVersion, out mRepairUrl);
                     REPAIR_NAME_INCLUDE_EXTENSION = mRepairUrl.Substring(mRepairUrl.LastIndexOf("/") + 1);
                     SkipToRepair();
                 }
@@ -317,7 +317,7 @@ namespace SUA
             try
             {
                 WebClient webClient = new WebClient();
-                var stream = webClient.OpenRead("https://updates.example/update/Update.xml");
+                var stream = webClient.OpenRead(GlobalConstString.updateUrl);
                 var xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
                 using (webClient)
@@ -585,7 +585,7 @@ namespace SUA
                     totalLen = fs.Length;
                     if (totalLen >= length)
                     {
-                        errMsg = "Local file length has been greater than or equal to the length of the remote file, you have already download the file, please delete the compressed package and try again!";
+                        errMsg = GlobalConstString.ERROR_MESSAGE_ALREADY_DOWNLOAD;
                         fs.Close();
                         return false;
                     }
